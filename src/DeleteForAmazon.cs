@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Does nothing.
+/// </summary>
+public class DeleteForAmazon : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+		
+	}
+}

@@ -1,0 +1,46 @@
+public enum GameSound
+{
+	/// <summary>
+	/// Values are implicit from 0 and not grouped by prefix; appending keeps existing numbers.
+	/// </summary>
+	Gameplay_HealthRegen,
+	Gameplay_ShieldHit,
+	Gameplay_GunShot_Standard,
+	Gameplay_Gunshot_Spread,
+	Gameplay_Gunshot_Laser,
+	Menu_Coin_Ching,
+	Tutorial_ShortBeep,
+	Tutorial_LongBeep,
+	Menu_SettingsOpen,
+	Menu_SettingsClose,
+	Gameplay_Player_Hurt,
+	Gameplay_Player_Die,
+	Gameplay_Laser_Hurt,
+	Gameplay_Player_Spawn,
+	Gameplay_Pickup_Spawn,
+	Gameplay_Pickup_Pickup,
+	Gameplay_Pickup_Expire,
+	Gameplay_SnowDoor_Open,
+	Gameplay_SnowDoor_Close,
+	/// <summary>
+	/// Each surface has two adjacent step variants, so Metal1 is 19, Metal2 20.
+	/// </summary>
+	Gameplay_Step_Metal1,
+	Gameplay_Step_Metal2,
+	Gameplay_Step_Grass1,
+	Gameplay_Step_Grass2,
+	Gameplay_Step_Sand1,
+	Gameplay_Step_Sand2,
+	Gameplay_Step_Snow1,
+	Gameplay_Step_Snow2,
+	Gameplay_MatchEnd,
+	Menu_Swish,
+	Menu_Tada,
+	Menu_CrateOpen,
+	Menu_TitleSound,
+	Gameplay_Gunshot_Needle,
+	Gameplay_Needle_Hurt,
+	Menu_Forward,
+	Menu_Back,
+	Menu_Ratchet,
+}

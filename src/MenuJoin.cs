@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Join menu with no behaviour beyond the base menu.
+/// </summary>
+public class MenuJoin : Menu
+{
+
+}
