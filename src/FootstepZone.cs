@@ -15,13 +15,13 @@ public class FootstepZone : MonoBehaviour
 		switch (surface)
 		{
 		case SurfaceType.Grass:
-			return (tickTock ? GameSound.Gameplay_Footsteps_Grass_Tick : GameSound.Gameplay_Footsteps_Grass_Tock);
+			return (tickTock ? GameSound.Gameplay_Step_Grass1 : GameSound.Gameplay_Step_Grass2);
 		case SurfaceType.Snow:
-			return (tickTock ? GameSound.Gameplay_Footsteps_Snow_Tick : GameSound.Gameplay_Footsteps_Snow_Tock);
+			return (tickTock ? GameSound.Gameplay_Step_Snow1 : GameSound.Gameplay_Step_Snow2);
 		case SurfaceType.Sand:
-			return (tickTock ? GameSound.Gameplay_Footsteps_Sand_Tick : GameSound.Gameplay_Footsteps_Sand_Tock);
+			return (tickTock ? GameSound.Gameplay_Step_Sand1 : GameSound.Gameplay_Step_Sand2);
 		default:
-			return (tickTock ? GameSound.Gameplay_Footsteps_Default_Tick : GameSound.Gameplay_Footsteps_Default_Tock);
+			return (tickTock ? GameSound.Gameplay_Step_Metal1 : GameSound.Gameplay_Step_Metal2);
 		}
 	}
 }

@@ -167,7 +167,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 			{
 				p.health = 1f;
 				p.shield = 0f;
-				p.photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Chain );
+				p.photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Standard );
 				p.healthBar.HideAllPickups();
 				PhotonNetwork.SendOutgoingCommands();
 			}
@@ -217,7 +217,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		
 		if( weaponType == fromType && applyPickupId == apID )
 		{
-			photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Chain );
+			photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Standard );
 			if(isAlive)
 				SoundManager.PlaySoundAt(GameSound.Gameplay_Pickup_Expire, transform.position);
 		}
@@ -245,7 +245,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		int spawnIndex = nextSpawnIndex;
 		nextSpawnIndex = -1;
 
-		if(MatchManager.Instance() != null && MatchManager.Instance().matchState != MatchState.Play)
+		if(MatchManager.Instance() != null && MatchManager.Instance().matchState != MatchManager.MatchState.Play)
 			return;
 		if(isAlive) return;
 		
@@ -282,7 +282,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		
 		// Fine to do this in the sync update in Update below
 		photonView.RPC( "SpawnRPC", PhotonTargets.Others, nextSpawnPosition, nextSpawnRotation);
-		photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Chain );
+		photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Standard );
 		
 		PhotonNetwork.SendOutgoingCommands();
 		
@@ -465,7 +465,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 			{
 				health = 0;
 				
-				photonView.RPC( "Die", PhotonTargets.All, MatchManager.Instance() != null && MatchManager.Instance().matchState == MatchState.Play && !TutorialManager.inTutorial);
+				photonView.RPC( "Die", PhotonTargets.All, MatchManager.Instance() != null && MatchManager.Instance().matchState == MatchManager.MatchState.Play && !TutorialManager.inTutorial);
 								
 				PhotonView shooter = PhotonView.Find(shooterId);
 				if(shooter != null && MatchManager.Instance() != null)
@@ -1010,8 +1010,8 @@ public class NetworkedPlayer : Photon.PunBehaviour
 		
 		transform.position = Vector3.MoveTowards(transform.position, positionTimeline.Get(0), Time.deltaTime*runSpeed);
 		
-		NavMeshHit hit;
-		if(!NavMesh.SamplePosition(transform.position, out hit, 3f, NavMesh.AllAreas))
+		NavMeshHit navHit;
+		if(!NavMesh.SamplePosition(transform.position, out navHit, 3f, NavMesh.AllAreas))
 		{
 			photonView.RPC( "Die", PhotonTargets.All, true );
 		}

@@ -1,0 +1,8 @@
+public enum PickupType
+{
+	Health,
+	Shield,
+	SpreadGun,
+	LaserGun,
+	NeedleGun
+}

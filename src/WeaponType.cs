@@ -1,0 +1,7 @@
+public enum WeaponType
+{
+	Standard,
+	Spread,
+	Laser,
+	Needle
+}
