@@ -21,7 +21,7 @@ public class InputManager : MonoBehaviour
 	{
 		if(instance != null && instance != this)
 		{
-			Destroy(this);
+			Destroy(gameObject);
 			return;
 		}
 		instance = this;

@@ -50,14 +50,24 @@ public class MenuJobsTests
 	{
 		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
+		// A local proxy answers every request (an earlier launch's check may arrive too)
 		Thread answer = new Thread(() => {
 			try
 			{
-				using TcpClient client = server.AcceptTcpClient();
-				NetworkStream stream = client.GetStream();
-				stream.Read(new byte[4096], 0, 4096);
-				byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + served.Length + "\r\nConnection: close\r\n\r\n" + served);
-				stream.Write(reply, 0, reply.Length);
+				while(true)
+				{
+					using TcpClient client = server.AcceptTcpClient();
+					try
+					{
+						NetworkStream stream = client.GetStream();
+						stream.Read(new byte[4096], 0, 4096);
+						byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + served.Length + "\r\nConnection: close\r\n\r\n" + served);
+						stream.Write(reply, 0, reply.Length);
+					}
+					catch(System.IO.IOException)
+					{
+					}
+				}
 			}
 			catch(SocketException)
 			{
@@ -70,9 +80,11 @@ public class MenuJobsTests
 			// The start menu checks when it first opens, after the intro
 			GameWorld.Launch();
 			GameWorld.Do("wait 8");
-			answer.Join(5000);
-			Thread.Sleep(200);
-			GameWorld.Do("wait 0.1");
+			for(int i = 0; i < 60 && !GameWorld.Screen().Contains("VersionMessage"); i++)
+			{
+				Thread.Sleep(50);
+				GameWorld.Do("wait 0.05");
+			}
 			Assert.Equal(shown, GameWorld.Screen().Contains("VersionMessage"));
 		}
 		finally

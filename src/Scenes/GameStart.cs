@@ -15,6 +15,9 @@ public static class GameStart
 	public static void Launch()
 	{
 		BodyPartPrefabs.Register();
+		MatchPrefabs.Register();
+		LevelScenes.Register();
+		TutorialScene.Register();
 		EngineHost.RegisterScene("Menu", MenuScene.Build);
 		EngineHost.RegisterScene("Empty", () => { });
 		EngineHost.LoadScene("Menu");

@@ -375,10 +375,10 @@ namespace UnityEngine
 				c.m_Destroyed = true;
 				Drop(comps, c);
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null) { StopCo(mb, null); invokes.RemoveAll(i => i.owner == mb); }
+				if ((object)mb != null) { StopCo(mb, null); invokes.RemoveAll(i => i.owner == mb); }
 			}
-			if (comp != null) { Drop(comp.m_GO.comps, comp); return; }
-			if (go.m_Transform.m_Parent != null) Drop(go.m_Transform.m_Parent.m_Children, go.m_Transform);
+			if ((object)comp != null) { Drop(comp.m_GO.comps, comp); return; }
+			if ((object)go.m_Transform.m_Parent != null) Drop(go.m_Transform.m_Parent.m_Children, go.m_Transform);
 			foreach (GameObject g in tree) { g.m_Destroyed = true; Drop(objects, g); }
 		}
 		// Removes by reference (Equals treats every destroyed object as null).
