@@ -60,7 +60,7 @@ public class MenuJobsTests
 					try
 					{
 						NetworkStream stream = client.GetStream();
-						stream.Read(new byte[4096], 0, 4096);
+						stream.ReadAtLeast(new byte[4096], 1, false);
 						byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + served.Length + "\r\nConnection: close\r\n\r\n" + served);
 						stream.Write(reply, 0, reply.Length);
 					}
@@ -69,8 +69,9 @@ public class MenuJobsTests
 					}
 				}
 			}
-			catch(SocketException)
+			catch(System.Exception)
 			{
+				// The listener stopped
 			}
 		});
 		answer.Start();

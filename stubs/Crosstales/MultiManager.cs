@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace Crosstales.BadWord
 {
-	public enum ManagerMask { BadWord, Domain, Capitals, Punctuation, All }
+	public enum ManagerMask { BadWord, All }
 
 	public static class MultiManager
 	{

@@ -10,7 +10,6 @@ namespace Photon
 	{
 		public virtual void OnConnectedToMaster() { }
 		public virtual void OnJoinedLobby() { }
-		public virtual void OnLeftLobby() { }
 		public virtual void OnReceivedRoomListUpdate() { }
 		public virtual void OnCreatedRoom() { }
 		public virtual void OnJoinedRoom() { }
@@ -19,10 +18,7 @@ namespace Photon
 		public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
 		public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
 		public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
-		public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
 		public virtual void OnDisconnectedFromPhoton() { }
-		public virtual void OnConnectionFail(DisconnectCause cause) { }
-		public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
 		public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
 	}
 }

@@ -248,27 +248,6 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	public static bool JoinRandomRoom()
-	{
-		if (offline) return JoinRoom("offline room");
-		State back = state;
-		if (!StartJoin("JoinRandomRoom")) return false;
-		Later(() =>
-		{
-			Room r = rooms.Find(x => x.visible && x.open && !Full(x));
-			if (r == null)
-			{
-				state = back;
-				Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
-				return;
-			}
-			Enter(r);
-			listDirty = true;
-			Send("OnJoinedRoom");
-		});
-		return true;
-	}
-
 	// Leaving: OnLeftRoom now; online the client goes back to the master (OnConnectedToMaster later).
 	public static bool LeaveRoom()
 	{
@@ -414,7 +393,7 @@ public static class PhotonNetwork
 	}
 
 	// ---- calls by name ----
-	// A callback goes to every active MonoBehaviour with a method of that name, with or without the arguments.
+	// A callback goes to every active MonoBehaviour's method of that name, with or without the arguments.
 	internal static void Send(string callback, params object[] args)
 	{
 		foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>())
@@ -480,7 +459,7 @@ public static class PhotonNetwork
 		return a;
 	}
 
-	// Methods of that name on the runtime type and its bases, any visibility, the most derived of each signature.
+	// Methods of that name on the type and its bases (any visibility), the most derived per signature.
 	static MethodInfo[] Methods(System.Type type, string name, bool rpc)
 	{
 		string key = type.AssemblyQualifiedName + "|" + name + "|" + rpc;

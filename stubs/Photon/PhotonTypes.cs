@@ -40,8 +40,6 @@ public class PhotonPlayer
 		}
 	}
 
-	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
-
 	public override string ToString() { return "#" + id + " '" + name + "'"; }
 }
 
@@ -55,9 +53,9 @@ public class RoomInfo
 
 	public string name { get { return roomName; } }
 	public virtual int playerCount { get { return count; } }
-	public int maxPlayers { get { return max; } set { max = value; PhotonNetwork.RoomsChanged(); } }
-	public bool open { get { return isOpen; } set { isOpen = value; PhotonNetwork.RoomsChanged(); } }
-	public bool visible { get { return isVisible; } set { isVisible = value; PhotonNetwork.RoomsChanged(); } }
+	public int maxPlayers { get { return max; } }
+	public bool open { get { return isOpen; } }
+	public bool visible { get { return isVisible; } }
 	public ExitGames.Client.Photon.Hashtable customProperties { get { return props; } }
 
 	public override string ToString() { return "Room '" + roomName + "' " + playerCount + "/" + max; }
@@ -93,14 +91,11 @@ public class RoomOptions
 public class TypedLobby
 {
 	public static readonly TypedLobby Default = new TypedLobby();
-	public string Name = "";
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
 
-public enum CloudRegionCode { eu, us, asia, jp, au, usw, sa, cae, kr, @in, none }
-
-public enum DisconnectCause { DisconnectByServerUserLimit, ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByServerLogic, Exception, InvalidAuthentication, MaxCcuReached, InvalidRegion, SecurityExceptionOnConnect, DisconnectByClientTimeout, InternalReceiveException, AuthenticationTicketExpired }
+public enum CloudRegionCode { us }
 
 // Marks a method that PhotonView.RPC may call.
 [System.AttributeUsage(System.AttributeTargets.Method)]
@@ -110,12 +105,8 @@ public class PunRPC : System.Attribute { }
 public class PhotonStream
 {
 	readonly Queue<object> data = new Queue<object>();
-	readonly bool write;
 
-	internal PhotonStream(bool write) { this.write = write; }
-
-	public bool isWriting { get { return write; } }
-	public bool isReading { get { return !write; } }
+	public bool isWriting { get { return false; } }
 	public void SendNext(object o) { data.Enqueue(o); }
 	public object ReceiveNext() { return data.Dequeue(); }
 }

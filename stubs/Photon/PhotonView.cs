@@ -7,9 +7,7 @@ public class PhotonView : MonoBehaviour
 	PhotonPlayer creator;    // null: a scene view, owned by the master
 
 	public int viewID { get { return id; } }
-	public bool isSceneView { get { return creator == null; } }
 	public PhotonPlayer owner { get { return creator ?? PhotonNetwork.masterClient; } }
-	public int ownerId { get { PhotonPlayer o = owner; return o == null ? 0 : o.ID; } }
 	public bool isMine { get { return PhotonNetwork.offlineMode || (owner != null && owner == PhotonNetwork.player); } }
 
 	internal void Assign(int viewId, PhotonPlayer by)

@@ -49,9 +49,6 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
 	// Test-only: the store knows this product.
 	public void AddProduct(string id, string localizedPrice) { products[id] = new UM_InAppProduct(id, localizedPrice); }
 
-	// Test-only: this product counts as bought.
-	public void SetPurchased(string id) { purchased.Add(id); }
-
 	public UM_InAppProduct GetProductById(string id)
 	{
 		UM_InAppProduct p;

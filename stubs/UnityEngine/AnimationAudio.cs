@@ -19,12 +19,9 @@ namespace UnityEngine
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		// Settable here: with no curves, a clip's length is given directly.
 		public float length { get; set; }
-		public float frameRate = 60f;
-		public bool legacy = true;
 		public AnimationEvent[] events
 		{
 			get { return m_Events.ToArray(); }
-			set { m_Events.Clear(); foreach (AnimationEvent e in value) AddEvent(e); }
 		}
 		public void AddEvent(AnimationEvent evt)
 		{
@@ -39,15 +36,12 @@ namespace UnityEngine
 		internal bool playing, fresh;
 		internal int run;
 		public AnimationClip clip { get; internal set; }
-		public string name { get; internal set; }
 		public float speed = 1f;
 		public float time;
-		public bool enabled { get { return playing; } set { playing = value; } }
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return clip.length > 0f ? time / clip.length : 0f; } set { time = value * clip.length; } }
 	}
 
-	// A playing clip advances by deltaTime * speed each frame, fires the events it passes and stops at its end.
+	// A playing clip advances deltaTime * speed a frame, fires the events it passes, stops at its end.
 	public class Animation : Behaviour
 	{
 		[SerializeField] AnimationClip m_Clip = null;
@@ -66,10 +60,8 @@ namespace UnityEngine
 		{
 			int i = m_Names.IndexOf(newName);
 			if (i >= 0) m_Clips[i] = clip; else { m_Names.Add(newName); m_Clips.Add(clip); }
-			if (states != null) states[newName] = new AnimationState { clip = clip, name = newName };
+			if (states != null) states[newName] = new AnimationState { clip = clip };
 		}
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
-		public int GetClipCount() { return m_Clips.Count; }
 		Dictionary<string, AnimationState> States
 		{
 			get
@@ -77,7 +69,7 @@ namespace UnityEngine
 				if (states == null)
 				{
 					states = new Dictionary<string, AnimationState>();
-					for (int i = 0; i < m_Names.Count; i++) states[m_Names[i]] = new AnimationState { clip = m_Clips[i], name = m_Names[i] };
+					for (int i = 0; i < m_Names.Count; i++) states[m_Names[i]] = new AnimationState { clip = m_Clips[i] };
 				}
 				return states;
 			}
@@ -99,10 +91,6 @@ namespace UnityEngine
 			s.run++;
 			return true;
 		}
-		public void Stop() { foreach (AnimationState o in States.Values) o.playing = false; }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.playing = false; }
-		public bool isPlaying { get { foreach (AnimationState o in States.Values) if (o.playing) return true; return false; } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 
 		internal override void OnLive() { if (m_PlayAutomatically && m_Clip != null) Play(); }
 		// The first frame after Play fires the events at time 0; later frames those in (from, to].
@@ -151,15 +139,12 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		int m_Samples, m_Channels, m_Frequency;
+		int m_Samples, m_Frequency;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { m_Name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+			return new AudioClip { m_Name = name, m_Samples = lengthSamples, m_Frequency = frequency };
 		}
 		public float length { get { return m_Frequency > 0 ? m_Samples / (float)m_Frequency : 0f; } }
-		public int samples { get { return m_Samples; } }
-		public int channels { get { return m_Channels; } }
-		public int frequency { get { return m_Frequency; } }
 	}
 
 	// Sound is plain state: a clip plays for its length (or until Stop when looping).
@@ -168,16 +153,12 @@ namespace UnityEngine
 		[SerializeField] AudioClip m_Clip = null;
 		[SerializeField] float m_Volume = 1f, m_Pitch = 1f;
 		[SerializeField] bool m_Loop = false, m_PlayOnAwake = true;
-		public bool mute;
-		public float spatialBlend, minDistance = 1f, maxDistance = 500f;
 		bool playing;
 		double end, oneShotEnd;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public bool isPlaying
 		{
 			get { return m_Live && ((playing && m_Clip != null && (m_Loop || EngineHost.now < end)) || EngineHost.now < oneShotEnd); }
@@ -193,26 +174,11 @@ namespace UnityEngine
 			if (clip != null) oneShotEnd = System.Math.Max(oneShotEnd, EngineHost.now + clip.length);
 		}
 		internal override void OnLive() { playing = false; oneShotEnd = 0; if (m_PlayOnAwake && m_Clip != null) Play(); }
-
-		// A temporary "One shot audio" object that goes when the clip ends.
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-		{
-			if (clip == null) return;
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource s = go.AddComponent<AudioSource>();
-			s.clip = clip;
-			s.volume = volume;
-			s.spatialBlend = 1f;
-			s.Play();
-			Object.Destroy(go, clip.length);
-		}
 	}
 
 	public class AudioListener : Behaviour
 	{
 		static float m_Volume = 1f;
 		public static float volume { get { return m_Volume; } set { m_Volume = value; } }
-		public static bool pause;
 	}
 }

@@ -47,10 +47,8 @@ namespace UnityEngine
 			Input.Clear();
 			Physics.Clear();
 			Random.InitState(0);
-			Time.timeScale = 1f;
 			Application.targetFrameRate = -1;
 			AudioListener.volume = 1f;
-			AudioListener.pause = false;
 			RenderTexture.active = null;
 			PlayerPrefs.Open(playerPrefsPath);
 			if (OnReset != null) OnReset();
@@ -78,8 +76,8 @@ namespace UnityEngine
 			resources.Add(new KeyValuePair<string, Object>(path, asset));
 		}
 
-		// Destroys every root not kept by DontDestroyOnLoad, builds the scene with messages held, then
-		// runs Awake/OnEnable for its components in creation order.
+		// Destroys the roots not kept by DontDestroyOnLoad, builds the scene with messages held, then
+		// runs Awake/OnEnable in creation order.
 		public static void LoadScene(string name)
 		{
 			Action build;
@@ -97,7 +95,7 @@ namespace UnityEngine
 
 		public static GameObject Instantiate(Object original, Vector3 pos, Quaternion rot, Action<GameObject> beforeAwake)
 		{
-			Object o = Object.Clone(original, null, false, true, pos, rot, beforeAwake);
+			Object o = Object.Clone(original, true, pos, rot, beforeAwake);
 			return o is Component ? ((Component)o).m_GO : (GameObject)o;
 		}
 
@@ -203,7 +201,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// What a UI button does: a public method of the object itself or of its first component that has it.
+		// A public method of the object itself or of its first component that has it.
 		static void Click(string rest)
 		{
 			string objName = Next(ref rest), method = Next(ref rest), arg = rest.Length > 0 ? rest : null;
@@ -325,7 +323,7 @@ namespace UnityEngine
 			if (c.m_Destroyed || go == null) return;
 			bool act = go.activeInHierarchy && !go.m_Dying;
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (!act && mb != null) StopCo(mb, null);
+			if (!act && mb != null) StopCo(mb);
 			if (go.m_Asset || loading || hold > 0) return;
 			if (act && !c.m_Awoken)
 			{
@@ -375,7 +373,7 @@ namespace UnityEngine
 				c.m_Destroyed = true;
 				Drop(comps, c);
 				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null) { StopCo(mb, null); invokes.RemoveAll(i => i.owner == mb); }
+				if ((object)mb != null) { StopCo(mb); invokes.RemoveAll(i => i.owner == mb); }
 			}
 			if ((object)comp != null) { Drop(comp.m_GO.comps, comp); return; }
 			if ((object)go.m_Transform.m_Parent != null) Drop(go.m_Transform.m_Parent.m_Children, go.m_Transform);
@@ -427,13 +425,13 @@ namespace UnityEngine
 			return m != null;
 		}
 
-		// Runs one message; an exception is printed and the frame goes on. An IEnumerator result runs as a coroutine.
+		// Runs one message, printing any exception; an IEnumerator result runs as a coroutine.
 		internal static void Call(Component c, MethodInfo m, object[] args)
 		{
 			try
 			{
 				IEnumerator e = m.Invoke(c, m.GetParameters().Length == 0 ? null : args) as IEnumerator;
-				if (e != null) StartCo((MonoBehaviour)c, e, null);
+				if (e != null) StartCo((MonoBehaviour)c, e);
 			}
 			catch (TargetInvocationException e) { Report(e.InnerException ?? e); }
 			catch (Exception e) { Report(e); }
@@ -449,7 +447,7 @@ namespace UnityEngine
 
 		// ---- coroutines and Invoke ----
 
-		internal static Coroutine StartCo(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartCo(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (mb.m_Destroyed || mb.m_GO.m_Asset || !mb.m_GO.activeInHierarchy)
@@ -457,7 +455,7 @@ namespace UnityEngine
 				Out.WriteLine("Coroutine couldn't be started: the game object '" + mb.name + "' is inactive.");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = mb, routine = routine, method = method };
+			Coroutine co = new Coroutine { owner = mb, routine = routine };
 			coroutines.Add(co);
 			Step(co);
 			return co;
@@ -488,7 +486,7 @@ namespace UnityEngine
 			else if (y is Coroutine) co.child = (Coroutine)y;
 			else if (y is IEnumerator)
 			{
-				co.child = StartCo(co.owner, (IEnumerator)y, null);
+				co.child = StartCo(co.owner, (IEnumerator)y);
 				if (co.child != null) co.child.nested = true;
 			}
 			if (co.child != null) co.child.waiter = co;
@@ -507,9 +505,9 @@ namespace UnityEngine
 			if (co.child != null && co.child.nested) Stop(co.child);
 		}
 
-		internal static void StopCo(MonoBehaviour mb, Predicate<Coroutine> which)
+		internal static void StopCo(MonoBehaviour mb)
 		{
-			foreach (Coroutine co in coroutines) if (co.owner == (object)mb && !co.done && (which == null || which(co))) Stop(co);
+			foreach (Coroutine co in coroutines) if (co.owner == (object)mb && !co.done) Stop(co);
 		}
 
 		static void RunInvokes()

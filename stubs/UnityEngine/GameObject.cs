@@ -2,12 +2,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public interface ICanvasRaycastFilter
 	{
 		bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
@@ -21,13 +18,7 @@ namespace UnityEngine
 		string m_Tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, typeof(Transform), true) { }
-		public GameObject(string name, params Type[] components)
-			: this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform), true)
-		{
-			foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-		}
 		internal GameObject(string name, Type transformType, bool _)
 		{
 			m_Name = name;
@@ -39,7 +30,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return m_Transform; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
-		public bool CompareTag(string tag) { return m_Tag == tag; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
@@ -86,17 +76,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		// Calls the method on every MonoBehaviour of this (active) object.
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			if (!EngineHost.Send(this, methodName, value == null ? null : new object[] { value }) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject g in EngineHost.objects) if (g.m_Name == name && g.activeInHierarchy) return g;
@@ -106,11 +85,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in EngineHost.objects) if (g.m_Tag == tag && g.activeInHierarchy) return g;
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineHost.objects.FindAll(g => g.m_Tag == tag && g.activeInHierarchy).ToArray();
 		}
 	}
 
@@ -123,16 +97,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GO; } }
 		public Transform transform { get { return m_GO.m_Transform; } }
 		public string tag { get { return m_GO.tag; } set { m_GO.tag = value; } }
-		public bool CompareTag(string tag) { return m_GO.CompareTag(tag); }
 		public T GetComponent<T>() { return m_GO.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GO.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GO.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GO.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GO.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_GO.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { m_GO.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GO.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GO.SendMessage(methodName, value, options); }
 
 		internal virtual bool IsEnabled { get { return true; } }
 		internal virtual void OnLive() { }   // the component became active and enabled
@@ -153,30 +122,13 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCo(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = EngineHost.FindMethod(GetType(), methodName, 0);
-			IEnumerator e = m == null ? null : m.Invoke(this, null) as IEnumerator;
-			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return EngineHost.StartCo(this, e, methodName);
-		}
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCo(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.Stop(routine); }
-		public void StopCoroutine(string methodName) { EngineHost.StopCo(this, c => c.method == methodName); }
-		public void StopAllCoroutines() { EngineHost.StopCo(this, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCo(this, routine); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, name = methodName, due = EngineHost.now + time, repeat = repeatRate });
 		}
-		public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.owner == this && i.name == methodName); }
-		public bool IsInvoking() { return EngineHost.invokes.Exists(i => i.owner == this); }
-		public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(i => i.owner == this && i.name == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -186,38 +138,18 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	// Resumes the coroutine once keepWaiting is false (checked each frame).
-	public abstract class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal bool done, eof, nested;
 		internal int waitFrame;
 		internal double waitUntil;

@@ -7,10 +7,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
 	// AddComponent adds the required components first.
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
@@ -33,7 +29,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if (c != null) c.m_GO.m_Name = value; else m_Name = value; }
 		}
 
-		public int GetInstanceID() { return m_Id; }
 		public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return m_Id; }
 		public override bool Equals(object other) { return (other == null || other is Object) && this == (Object)other; }
@@ -45,16 +40,11 @@ namespace UnityEngine
 			return xn || yn ? xn && yn : (object)x == (object)y;
 		}
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
-		public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
-		public static Object Instantiate(Object original) { return Clone(original, null, false, false, Vector3.zero, Quaternion.identity, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, false, true, position, rotation, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, false, Vector3.zero, Quaternion.identity, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity, null); }
+		public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation, null); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
 		// Destroyed at the end of the frame, or after t seconds.
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -63,7 +53,6 @@ namespace UnityEngine
 			if (IsNull(obj) || IsAsset(obj)) return;
 			EngineHost.destroys.Add(new KeyValuePair<Object, double>(obj, EngineHost.now + t));
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsAsset(obj)) EngineHost.DestroyNow(obj); }
 		static bool IsAsset(Object o)
 		{
 			GameObject g = o is Component ? ((Component)o).m_GO : o as GameObject;
@@ -101,7 +90,7 @@ namespace UnityEngine
 
 		// Cloning: new instances (field initialisers run), then a copy of the serialised fields with
 		// references into the source tree re-pointed at the clone; then Awake/OnEnable.
-		internal static Object Clone(Object original, Transform parent, bool worldStays, bool place, Vector3 pos, Quaternion rot, Action<GameObject> beforeAwake)
+		internal static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot, Action<GameObject> beforeAwake)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original is Component ? ((Component)original).m_GO : original as GameObject;
@@ -124,17 +113,14 @@ namespace UnityEngine
 				Transform rt = root.m_Transform, st = src.m_Transform;
 				if (place)
 				{
-					if (parent != null) rt.SetParent(parent, false);
 					rt.position = pos;
 					rt.rotation = rot;
 				}
-				else if (parent == null || worldStays)
+				else
 				{
 					rt.localPosition = st.position;
 					rt.localRotation = st.rotation;
-					if (parent != null) rt.SetParent(parent, true);
 				}
-				else rt.SetParent(parent, false);
 				if (beforeAwake != null) beforeAwake(root);
 			}
 			finally { EngineHost.hold--; }

@@ -19,7 +19,7 @@ namespace UnityEngine
 		[SerializeField] bool m_Enabled = true;
 		[SerializeField] bool m_IsTrigger = false;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+		public bool isTrigger { get { return m_IsTrigger; } }
 		public Rigidbody attachedRigidbody
 		{
 			get { for (Transform t = transform; t != null; t = t.m_Parent) { Rigidbody rb = t.m_GO.GetComponent<Rigidbody>(); if (rb != null) return rb; } return null; }
@@ -32,7 +32,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		internal override Shape World()
 		{
@@ -46,7 +45,6 @@ namespace UnityEngine
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] Vector3 m_Size = Vector3.one;
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 		internal override Shape World()
 		{
@@ -59,15 +57,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		[SerializeField] float m_Mass = 1f;
-		[SerializeField] bool m_UseGravity = true, m_IsKinematic = false;
+		[SerializeField] bool m_UseGravity = true;
 		public Vector3 velocity, angularVelocity;
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+		public Vector3 position { get { return transform.position; } }
 		// Forces only change the plain velocities: nothing is simulated.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
@@ -96,14 +89,10 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
 		public Collider thisCollider { get; internal set; }
 		public Collider otherCollider { get; internal set; }
 	}
@@ -112,16 +101,11 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public ContactPoint[] contacts { get; internal set; }
-		public Vector3 relativeVelocity { get { return Vector3.zero; } }
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		static readonly HashSet<long> ignored = new HashSet<long>();
 		static HashSet<long> touching = new HashSet<long>();
 
@@ -157,22 +141,14 @@ namespace UnityEngine
 		{
 			return Nearest(Cast(origin, direction, 0f, maxDistance, layerMask), out hitInfo);
 		}
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, direction, 0f, maxDistance, layerMask).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask); }
 		// Colliders already touching the sphere at the start give distance 0, point zero and normal -direction.
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, direction, radius, maxDistance, layerMask).ToArray();
-		}
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Nearest(Cast(origin, direction, radius, maxDistance, layerMask), out hitInfo);
 		}
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
 		{
@@ -181,7 +157,6 @@ namespace UnityEngine
 			foreach (Collider k in Live(layerMask)) if (Dist(k.World(), position, out p) <= radius) l.Add(k);
 			return l.ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
 
 		static bool Nearest(List<RaycastHit> hits, out RaycastHit best)
 		{
@@ -352,26 +327,25 @@ namespace UnityEngine
 						Vector3 point;
 						if (ignored.Contains(key) || now.Contains(key) || !Overlap(sa, b.World(), out point)) continue;
 						now.Add(key);
-						if (!touching.Contains(key)) enters.Add(new ContactPoint { point = point, normal = (sa.c - point).normalized, thisCollider = a, otherCollider = b });
+						if (!touching.Contains(key)) enters.Add(new ContactPoint { thisCollider = a, otherCollider = b });
 					}
 				}
 			}
 			touching = now;
 			foreach (ContactPoint cp in enters)
 			{
-				Enter(cp.thisCollider, cp.otherCollider, cp.point, cp.normal);
-				Enter(cp.otherCollider, cp.thisCollider, cp.point, -cp.normal);
+				Enter(cp.thisCollider, cp.otherCollider);
+				Enter(cp.otherCollider, cp.thisCollider);
 			}
 		}
 
-		static void Enter(Collider self, Collider other, Vector3 point, Vector3 normal)
+		static void Enter(Collider self, Collider other)
 		{
 			if (!self.Usable || !other.Usable) return;
 			Rigidbody rb = self.attachedRigidbody;
 			GameObject target = rb != null ? rb.m_GO : self.m_GO;
 			if (self.isTrigger || other.isTrigger) { EngineHost.Send(target, "OnTriggerEnter", new object[] { other }); return; }
-			ContactPoint cp = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
-			EngineHost.Send(target, "OnCollisionEnter", new object[] { new Collision { collider = other, contacts = new[] { cp } } });
+			EngineHost.Send(target, "OnCollisionEnter", new object[] { new Collision { collider = other } });
 		}
 	}
 }

@@ -12,26 +12,20 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, Mouse0 = 323, Mouse1, Mouse2
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow
 	}
 
 	// Keys and axes are set by the host's key/hold/release/axis commands.
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		internal static void Press(KeyCode k, bool tap)
 		{
@@ -39,16 +33,15 @@ namespace UnityEngine
 			held.Add(k);
 			if (tap) tapped.Add(k);
 		}
-		internal static void Release(KeyCode k) { if (held.Remove(k)) up.Add(k); }
+		internal static void Release(KeyCode k) { held.Remove(k); }
 		internal static void SetAxis(string name, float value) { axes[name] = value; }
 		internal static void EndFrame()
 		{
 			down.Clear();
-			up.Clear();
-			foreach (KeyCode k in tapped) { held.Remove(k); up.Add(k); }
+			foreach (KeyCode k in tapped) held.Remove(k);
 			tapped.Clear();
 		}
-		internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); tapped.Clear(); axes.Clear(); }
+		internal static void Clear() { held.Clear(); down.Clear(); tapped.Clear(); axes.Clear(); }
 	}
 
 	// Simulated time: every frame lasts 1/60 s.
@@ -56,32 +49,22 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)EngineHost.now; } }
 		public static float deltaTime { get { return EngineHost.FrameTime; } }
-		public static float unscaledTime { get { return time; } }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static int frameCount { get { return EngineHost.frame; } }
-		public static float timeScale = 1f;
 	}
 
 	public static class Debug
 	{
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { EngineHost.Out.WriteLine(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Log(message); }
-		public static void LogError(object message, Object context) { Log(message); }
-		public static void LogException(Exception exception) { EngineHost.Report(exception); }
 	}
 
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return EngineHost.loadedLevel; } }
 		// At the end of the frame: every root not kept by DontDestroyOnLoad goes, then the scene is built.
 		public static void LoadLevel(string name) { EngineHost.pendingLoad = name; }
-		public static void Quit() { EngineHost.quit = true; }
 	}
 
 	// The assets the start registered, by path; a folder includes its subfolders.
@@ -100,8 +83,6 @@ namespace UnityEngine
 				if (string.Equals(kv.Key, path, StringComparison.OrdinalIgnoreCase)) { Object o = Pick(kv.Value, systemTypeInstance); if (o != null) return o; }
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			string folder = path.Trim('/');
@@ -115,7 +96,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
@@ -149,14 +129,11 @@ namespace UnityEngine
 		static void Set(string key, object value) { D[key] = value; Save(); }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return D.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return D.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return D.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return D.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
-		public static void DeleteAll() { D.Clear(); Save(); }
 		public static void Save()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -189,7 +166,7 @@ namespace UnityEngine
 	}
 
 	// A real HTTP GET in the background; a coroutine that yields it resumes when it is done.
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		readonly string m_Url;
 		volatile bool m_Done;
@@ -199,10 +176,11 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			m_Url = url;
-			Task.Run(() => Fetch());
+			Fetch();
 		}
 
-		void Fetch()
+		// Awaited, not blocking a pool thread: many checks at once would starve the pool.
+		async void Fetch()
 		{
 			try
 			{
@@ -216,9 +194,9 @@ namespace UnityEngine
 					handler.UseProxy = !string.IsNullOrEmpty(proxy);
 					if (handler.UseProxy) handler.Proxy = new WebProxy(proxy);
 					using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(15) })
-					using (HttpResponseMessage r = client.GetAsync(m_Url).GetAwaiter().GetResult())
+					using (HttpResponseMessage r = await client.GetAsync(m_Url))
 					{
-						m_Bytes = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+						m_Bytes = await r.Content.ReadAsByteArrayAsync();
 						m_Text = Encoding.UTF8.GetString(m_Bytes);
 						if (!r.IsSuccessStatusCode) m_Error = (int)r.StatusCode + " " + r.ReasonPhrase;
 					}
@@ -228,14 +206,10 @@ namespace UnityEngine
 			m_Done = true;
 		}
 
-		public string url { get { return m_Url; } }
-		public bool isDone { get { return m_Done; } }
 		public string text { get { return m_Done ? m_Text : ""; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		// Null on success, the failure's message otherwise.
 		public string error { get { return m_Done ? m_Error : null; } }
 		public override bool keepWaiting { get { return !m_Done; } }
-		public void Dispose() { }
 
 		// Form-style escaping: spaces become '+', other reserved characters %xx.
 		public static string EscapeURL(string s) { return System.Web.HttpUtility.UrlEncode(s); }
