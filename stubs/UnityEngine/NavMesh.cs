@@ -41,7 +41,7 @@ namespace UnityEngine
 	// Each frame nextPosition moves across the plane toward destination at speed, keeping its height.
 	public class NavMeshAgent : Behaviour
 	{
-		[SerializeField] float m_Speed = 3.5f, m_StoppingDistance = 0f;
+		[SerializeField] float m_Speed = 3.5f;
 		Vector3 next, dest;
 		public bool updatePosition = true, updateRotation = true;
 
@@ -51,7 +51,7 @@ namespace UnityEngine
 		public float remainingDistance { get { return Flat(dest - next).magnitude; } }
 		public Vector3 desiredVelocity
 		{
-			get { return !m_Live || remainingDistance <= Mathf.Max(m_StoppingDistance, 1e-4f) ? Vector3.zero : Flat(dest - next).normalized * m_Speed; }
+			get { return !m_Live || remainingDistance <= 1e-4f ? Vector3.zero : Flat(dest - next).normalized * m_Speed; }
 		}
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
 

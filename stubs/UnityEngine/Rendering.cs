@@ -12,11 +12,10 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		[SerializeField] float m_FieldOfView = 60f, m_Aspect = -1f, m_OrthographicSize = 5f;
-		[SerializeField] bool m_Orthographic = false;
+		const float fieldOfView = 60f;
 		[SerializeField] RenderTexture m_TargetTexture = null;
 
-		public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelWidth / (float)pixelHeight; } }
+		public float aspect { get { return pixelWidth / (float)pixelHeight; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 		public int pixelWidth { get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; } }
@@ -27,9 +26,7 @@ namespace UnityEngine
 		{
 			Transform t = transform;
 			Vector3 l = Quaternion.Inverse(t.rotation) * (position - t.position);
-			if (m_Orthographic)
-				return new Vector3(0.5f + l.x / (2f * m_OrthographicSize * aspect), 0.5f + l.y / (2f * m_OrthographicSize), l.z);
-			float z = Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z, h = Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad) * z;
+			float z = Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z, h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
 			return new Vector3(0.5f + l.x / (2f * h * aspect), 0.5f + l.y / (2f * h), l.z);
 		}
 	}

@@ -78,13 +78,8 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		[SerializeField] float m_MinValue = 0f, m_MaxValue = 1f, m_Value = 0f;
-		[SerializeField] bool m_WholeNumbers = false;
-		public float value
-		{
-			get { return m_Value; }
-			set { float v = Mathf.Clamp(value, m_MinValue, m_MaxValue); m_Value = m_WholeNumbers ? Mathf.Round(v) : v; }
-		}
+		[SerializeField] float m_Value = 0f;
+		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 	}
 
 	public class Dropdown : Selectable
