@@ -105,6 +105,7 @@ public class MatchManager : Photon.PunBehaviour
 			options.maxPlayers = matchCapacity;
 			options.customRoomProperties = new ExitGames.Client.Photon.Hashtable();
 			options.customRoomProperties["level"] = (int)matchLevel;
+			options.customRoomProperties["kills"] = matchKills;
 			options.customRoomPropertiesForLobby = new string[] { "level" };
 			sent = PhotonNetwork.CreateRoom(matchName, options, TypedLobby.Default);
 		}
@@ -122,6 +123,9 @@ public class MatchManager : Photon.PunBehaviour
 		foreach(PhotonPlayer p in PhotonNetwork.playerList)
 			Entry(p);
 		hearts = startHearts;
+		// Joiners play to the creator's kill limit
+		if(PhotonNetwork.room.customProperties["kills"] is int)
+			matchKills = (int)PhotonNetwork.room.customProperties["kills"];
 
 		UIManager ui = UIManager.Instance();
 		if(ui != null)

@@ -12,6 +12,13 @@ public class ServerList : MonoBehaviour
 
 	private readonly List<ServerListing> listings = new List<ServerListing>();
 
+	// Lists online games: a single-player match or the tutorial left the client offline
+	void OnEnable()
+	{
+		NetworkManagerTorrinex.Instance().ExitOfflineMode();
+		InitListings();
+	}
+
 	public void InitListings()
 	{
 		foreach(ServerListing old in listings)

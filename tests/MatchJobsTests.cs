@@ -38,8 +38,9 @@ public class MatchJobsTests
 	}
 
 	// The player as a tester would play: the aim stick on the AI (which fires), the move stick after
-	// it and around cover, every 0.1 s until done() or the time is up; then both sticks let go.
-	static void Hunt(float seconds, System.Func<bool> done)
+	// it (unless standing) and around cover, every 0.1 s until done() or the time is up; then both
+	// sticks let go.
+	static void Hunt(float seconds, System.Func<bool> done, bool stand = false)
 	{
 		for(float t = 0f; t < seconds && !done(); t += 0.1f)
 		{
@@ -50,7 +51,7 @@ public class MatchJobsTests
 				aim = d.normalized;
 				if(Physics.Raycast(Me.transform.position, aim, d.magnitude, 1 << 10))
 					move = (aim + Vector3.Cross(Vector3.up, aim)).normalized;
-				else if(d.magnitude > 3f)
+				else if(d.magnitude > 3f && !stand)
 					move = aim;
 			}
 			Sticks(aim, move, "wait 0.1");
@@ -88,27 +89,33 @@ public class MatchJobsTests
 		Assert.True(Me.transform.position.z > start.z + 0.5f);
 		Assert.NotEqual(aiStart, AI.transform.position);
 
-		// Hits hurt both ways, the AI fires back; its deaths score until the kill limit (6)
+		GameWorld.Do("where AIPlayer(Clone)");
+		Assert.EndsWith("AIPlayer(Clone): " + AI.transform.position + "\n", GameWorld.Log());
+
+		// Standing and aiming is enough: the AI comes to a fighting distance, not onto the player.
+		// Hits hurt both ways; its deaths score until the kill limit (6)
 		bool aiFired = false;
 		float myLowest = 1f;
 		Hunt(150f, () => {
 			aiFired |= Object.FindObjectsOfType<BulletTracer>().Any(t => t.shooter is AIPlayer);
 			myLowest = Mathf.Min(myLowest, Me.health);
 			return match.matchState != MatchManager.MatchState.Play;
-		});
+		}, true);
 		Assert.Equal(MatchManager.MatchState.MatchOver, match.matchState);
 		Assert.Equal(6, AIKills(match));
 		Assert.True(aiFired && myLowest < 1f);
 
+		// The coins are accepted once: the button goes with them
 		GameWorld.Do("wait 2.5");
 		string screen = GameWorld.Screen();
 		Assert.Contains("StatsSP: Kills: 6 | Match Bonus", screen);
 		Assert.Contains("TotalCoinsSP: 16", screen);
-		GameWorld.Do("click MenuMatchOverSP AcceptCoins false");
+		GameWorld.Do("click AcceptCoinsSP OnPointerClick", "click AcceptCoinsSP OnPointerClick");
 		Assert.Equal(256, PlayerPrefs.GetInt("NumCoins"));
+		Assert.EndsWith("no active object named 'AcceptCoinsSP'\n", GameWorld.Log());
 
 		// Play again: a fresh match; three respawns (the button takes one press each 3 s) cost the three hearts
-		GameWorld.Do("click MenuMatchOverSP Rematch", "wait 1");
+		GameWorld.Do("click PlayAgainSP OnPointerClick", "wait 1");
 		match = MatchManager.Instance();
 		Assert.Equal(MatchManager.MatchState.Play, match.matchState);
 		Assert.True(Me.isAlive);
@@ -183,11 +190,9 @@ public class MatchJobsTests
 		Assert.Contains("LeaveReport(Clone): Bob left", screen);
 		Assert.DoesNotContain("PlayerName: Bob", screen);
 
-		GameWorld.Do("click InviteButton OnPointerClick", "click UIManager ShowHidePingWarning 300");
-		Assert.Contains("Invites: inviting friends to room", GameWorld.Log());
-		Assert.Contains("BadPing", GameWorld.Screen());
-		GameWorld.Do("click UIManager ShowHidePingWarning 100");
-		Assert.DoesNotContain("BadPing", GameWorld.Screen());
+		// Offline, there is no one to invite
+		GameWorld.Do("wait 0.1");
+		Assert.Null(GameObject.Find("InviteButton"));
 
 		// Respawn, then end the match
 		GameWorld.Do("click RespawnButton OnPointerClick");
@@ -264,6 +269,31 @@ public class MatchJobsTests
 		screen = GameWorld.Screen();
 		Assert.Contains("StatsSP: Kills: 1\n", screen);
 		Assert.Contains("TotalCoinsSP: 1\n", screen);
+	}
+
+	[Fact]
+	public void ANeedleFromThePoolHitsWhoeverFiredItLast()
+	{
+		StillMatch("Station");
+		PickUp(PickupType.NeedleGun);
+		Arena.Current().photonView.RPC("SpawnPickup", PhotonTargets.All, 0, (int)PickupType.NeedleGun);
+		Object.FindObjectsOfType<Pickup>().Last().transform.position = AI.transform.position;
+		// The player's needle, fired away from the AI, goes back to the pool
+		Vector3 away = (Me.transform.position - AI.transform.position).normalized;
+		Sticks(away, Vector3.zero, "wait 0.1");
+		NeedleTracer needle = Object.FindObjectsOfType<NeedleTracer>().Single();
+		Sticks(Vector3.zero, Vector3.zero, "wait 3.1");
+		Assert.False(needle.gameObject.activeSelf);
+
+		// The AI fires it next, at the player in front of its gun
+		Transform gun = AI.GetComponentInChildren<FireEffect>().transform;
+		Me.transform.position = gun.position + new Vector3(gun.forward.x, 0f, gun.forward.z).normalized * 2f;
+		AI.photonView.RPC("StartFireEffect", PhotonTargets.All);
+		GameWorld.Do("wait 0.1");
+		AI.photonView.RPC("StopFireEffect", PhotonTargets.All);
+		Assert.True(needle.gameObject.activeSelf && needle.shooter == AI);
+		GameWorld.Do("wait 0.5");
+		Assert.Equal(0.8f, Me.health, 3);
 	}
 
 	[Fact]

@@ -51,11 +51,16 @@ public class OnlineJobTests
 		Assert.True(screen.Contains("ServerName: Full") && !screen.Contains("Gone") && !screen.Contains("Shut"));
 
 		// A listing's click joins its game on its level; leaving returns to the lobby
-		GameWorld.Do("click Server_Dusk OnClick", "wait 4", "click PlayerListButton OnPointerClick");
+		// A room with no kill limit of its own plays to 6
+		GameWorld.Do("click Server_Dusk OnClick", "wait 1");
+		Assert.Contains("ObjectiveMessage: First to 6 wins!", GameWorld.Screen());
+		GameWorld.Do("wait 3", "click PlayerListButton OnPointerClick");
 		Assert.Equal("Tundra", Application.loadedLevelName);
 		Assert.Equal(MatchManager.MatchState.Play, MatchManager.Instance().matchState);
 		Assert.True(NetworkedPlayer.myPlayer.isAlive);
 		Assert.Contains("GameName: Game: Dusk", GameWorld.Screen());
+		GameWorld.Do("click InviteButton OnPointerClick");
+		Assert.Contains("Invites: inviting friends to room Dusk", GameWorld.Log());
 		GameWorld.Do("click EndButton OnPointerClick", "click ContinueMP OnClick", "wait 0.5");
 		InLobby("START", "Empty");
 
@@ -71,11 +76,20 @@ public class OnlineJobTests
 		Room created = PhotonNetwork.room;
 		Assert.Matches(@"^\*\*\*\*_arena\d{3}$", created.name);
 		Assert.True(created.maxPlayers == 8 && !created.visible && (int)created.customProperties["level"] == (int)Level.Meadow);
+		Assert.Equal(10, created.customProperties["kills"]);
 		Assert.Equal("Meadow", Application.loadedLevelName);
 		screen = GameWorld.Screen();
 		Assert.Contains("ObjectiveMessage: First to 10 wins!", screen);
 		Assert.Contains("WaitingForPlayers", screen);
 		Assert.DoesNotContain("Connecting", screen);
+		// The ping, watched every 2 s: over 250 ms warns
+		System.Environment.SetEnvironmentVariable("PHOTON_PING", "300");
+		GameWorld.Do("wait 2");
+		Assert.Contains("BadPing: Bad connection", GameWorld.Screen());
+		System.Environment.SetEnvironmentVariable("PHOTON_PING", "250");
+		GameWorld.Do("wait 2");
+		System.Environment.SetEnvironmentVariable("PHOTON_PING", null);
+		Assert.DoesNotContain("BadPing", GameWorld.Screen());
 
 		// A second player: join report, kills both ways, the kill limit, leave report, the MP match-over menu
 		MatchManager match = MatchManager.Instance();
@@ -110,6 +124,25 @@ public class OnlineJobTests
 		Assert.Equal("Dunes", Application.loadedLevelName);
 		Assert.True(PhotonNetwork.room.maxPlayers == 4 && PhotonNetwork.room.visible);
 		Assert.Contains("WaitingForPlayers", GameWorld.Screen());
+
+		// Offline again, then the Join menu: back online, it lists a game made since; its joiner
+		// plays to the creator's kill limit
+		GameWorld.Do("click PlayerListButton OnPointerClick", "click EndButton OnPointerClick", "click ContinueMP OnClick", "wait 0.5",
+			"click PlayButton OnClick", "click SP_Meadow OnClick", "wait 0.5", "click PlayerListButton OnPointerClick",
+			"click EndButton OnPointerClick", "click ContinueSP OnClick", "wait 0.5", "click JoinButton OnClick", "wait 0.5");
+		ExitGames.Client.Photon.Hashtable props = LevelProp(Level.Tundra);
+		props["kills"] = 10;
+		PhotonCloud.AddRoom("Late", props, 4);
+		GameWorld.Do("wait 0.1", "click Server_Late OnClick", "wait 1");
+		Assert.False(PhotonNetwork.offlineMode);
+		Assert.Equal("Late", PhotonNetwork.room.name);
+		Assert.Contains("ObjectiveMessage: First to 10 wins!", GameWorld.Screen());
+		MatchManager late = MatchManager.Instance();
+		for(int i = 0; i < 9; i++)
+			late.photonView.RPC("ReportKill", PhotonTargets.All, me, null, 0);
+		Assert.Equal(MatchManager.MatchState.Play, late.matchState);
+		late.photonView.RPC("ReportKill", PhotonTargets.All, me, null, 0);
+		Assert.Equal(MatchManager.MatchState.MatchOver, late.matchState);
 		Assert.DoesNotContain("Exception", GameWorld.Log());
 	}
 
@@ -129,7 +162,8 @@ public class OnlineJobTests
 			prompt.SetGameName("Tom & Jerry's den");
 			Assert.Matches(@"^Tom_%26_Jerry%27s_den[1-9]\d\d$", shown());
 		}
-		prompt.SetGameName("");
+		// Nothing typed
+		GameWorld.Do("click CreateGamePrompt SetGameName");
 		Assert.Matches(random, shown());
 	}
 

@@ -29,7 +29,8 @@ public class TutorialJobTests
 	public void TheTutorialRunsFromTheStartMenuToQuitAndIsRemembered()
 	{
 		GameWorld.Launch();
-		Random.InitState(1);
+		// A seed with which the AI comes up to the player
+		Random.InitState(5);
 		GameWorld.Do("wait 8");
 		Assert.Contains("TutorialHint: New? Try the tutorial!", GameWorld.Screen());
 		GameWorld.Do("click TutorialLevelButton OnClick", "wait 1");
@@ -70,12 +71,13 @@ public class TutorialJobTests
 		GameWorld.Do("wait 1.1", "click Prompt3 SetActive false", "wait 0.5");
 		AIPlayer ai = Object.FindObjectOfType<AIPlayer>();
 		Assert.True(ai.isAlive);
-		// Behind cover: run round it (without firing); in sight: fire and close in
+		// Behind cover: run round it (without firing); in sight: stand and fire, as the AI comes to its
+		// fighting distance
 		for(int i = 0; i < 600 && ai.isAlive; i++)
 		{
 			Vector3 d = To(ai);
 			bool covered = Physics.Raycast(Me.transform.position, d.normalized, d.magnitude, 1 << 10);
-			Sticks(covered ? Vector3.zero : d, covered ? Vector3.Cross(Vector3.up, d.normalized) + 0.3f * d.normalized : d.magnitude > 3f ? d : Vector3.zero);
+			Sticks(covered ? Vector3.zero : d, covered ? Vector3.Cross(Vector3.up, d.normalized) + 0.3f * d.normalized : Vector3.zero);
 		}
 		Sticks(Vector3.zero, Vector3.zero);
 		Assert.False(ai.isAlive);

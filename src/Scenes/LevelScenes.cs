@@ -119,7 +119,7 @@ public static class LevelScenes
 			Label(column, row);
 		list.Set("rowProto", row);
 		Button("EndButton", scroll, "End match", ui.EndGameButtonClicked);
-		Button("InviteButton", scroll, "Invite", ui.InviteButtonClicked);
+		Button("InviteButton", scroll, "Invite", ui.InviteButtonClicked).AddComponent<DestroyInOfflineMode>();
 		Text gameName = Label("GameName", scroll);
 		gameName.gameObject.AddComponent<GameNameScript>().Set("text", gameName);
 		Button("ClosePlayerListButton", scroll, "Close", ui.ClosePlayerList);

@@ -106,7 +106,8 @@ public static class MatchPrefabs
 				.Set("shieldParticles", Add<ParticleSystem>("ShieldParticles", go)).Set("healthParticles", Add<ParticleSystem>("HealthParticles", go));
 			if(player is AIPlayer)
 			{
-				go.AddComponent<NavMeshAgent>();
+				// The AI stops at a fighting distance, inside its 10-unit aim range
+				go.AddComponent<NavMeshAgent>().stoppingDistance = 4f;
 				player.Set("destLR", Add<LineRenderer>("Destination", go));
 			}
 		});

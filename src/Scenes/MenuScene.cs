@@ -43,8 +43,8 @@ public static class MenuScene
 			StartMenu(root, menuChar.gameObject),
 			CharacterMenu(root, menuChar),
 			LootMenu(root),
-			MatchOverMenu<MenuMatchOverMP>(root, "MP", MenuType.MP_MATCH_OVER),
-			MatchOverMenu<MenuMatchOverSP>(root, "SP", MenuType.SP_MATCH_OVER),
+			MatchOverMenu<MenuMatchOverMP>(root, "MP", MenuType.MP_MATCH_OVER, m => m.AcceptCoins(false), m => m.Rematch()),
+			MatchOverMenu<MenuMatchOverSP>(root, "SP", MenuType.SP_MATCH_OVER, m => m.AcceptCoins(false), m => m.Rematch()),
 			LevelSelect<MenuLevelSelectSP>(root, "SP", MenuType.LEVEL_SELECT_SP, null),
 			LevelSelect<MenuLevelSelectMP>(root, "MP", MenuType.LEVEL_SELECT_MP, createPrompt),
 			JoinMenu(root, out serverList)
@@ -165,11 +165,14 @@ public static class MenuScene
 		return menu;
 	}
 
-	static Menu MatchOverMenu<T>(GameObject root, string tag, MenuType type) where T : Menu
+	static Menu MatchOverMenu<T>(GameObject root, string tag, MenuType type, System.Action<T> acceptCoins, System.Action<T> rematch) where T : Menu
 	{
 		T menu = Menu<T>(root, "MenuMatchOver" + tag, type);
 		GameObject go = menu.gameObject;
 		GameObject reward = Obj("CoinReward" + tag, go);
+		Label("AcceptCoins" + tag, reward, "Accept").gameObject.AddComponent<Button>().onClick.AddListener(() => acceptCoins(menu));
+		Text playAgain = Label("PlayAgain" + tag, go, "Play again");
+		playAgain.gameObject.AddComponent<Button>().onClick.AddListener(() => rematch(menu));
 		GameObject video = Obj("RewardVideo" + tag, reward);
 		GameObject coinAnimObj = Obj("CoinAnim" + tag, go);
 		Animation coinAnim = coinAnimObj.AddComponent<Animation>();
@@ -192,7 +195,7 @@ public static class MenuScene
 			.Set("totalCoinsText", Label("TotalCoins" + tag, reward)).Set("doubleCoinsText", Label("DoubleCoins" + tag, video))
 			.Set("playerCoinsText", Label("PlayerCoins" + tag, go)).Set("coinAnim", coinAnim)
 			.Set("rewardVidObj", video).Set("prizeButton", prize).Set("playerList", list)
-			.Set("playAgainButton", Obj("PlayAgain" + tag, go));
+			.Set("playAgainButton", playAgain.gameObject);
 		if(type == MenuType.MP_MATCH_OVER)
 		{
 			GameObject[] ranks = new GameObject[4];

@@ -120,7 +120,12 @@ public static class PhotonNetwork
 		}
 	}
 
-	public static int GetPing() { return 50; }
+	// The round trip in ms: PHOTON_PING when set, else 50.
+	public static int GetPing()
+	{
+		int ping;
+		return int.TryParse(System.Environment.GetEnvironmentVariable("PHOTON_PING"), out ping) ? ping : 50;
+	}
 	public static void SendOutgoingCommands() { }
 	public static void FetchServerTimestamp() { }
 

@@ -137,7 +137,7 @@ namespace UnityEngine
 			while (!quit && (line = input.ReadLine()) != null) Command(line);
 		}
 
-		// wait SECONDS | click OBJECT METHOD [ARG] | key/hold/release NAME | axis NAME VALUE | screen | quit
+		// wait SECONDS | click OBJECT METHOD [ARG] | key/hold/release NAME | axis NAME VALUE | screen | where NAME | quit
 		public static void Command(string line)
 		{
 			string rest = (line ?? "").Trim();
@@ -176,6 +176,13 @@ namespace UnityEngine
 								Out.WriteLine(t.name + ": " + t.text.Replace("\r", "").Replace("\n", " | ").Replace('\t', ' '));
 						}
 						Out.WriteLine("---");
+						break;
+					case "where":
+						string name = Next(ref rest);
+						bool seen = false;
+						foreach (GameObject g in objects)
+							if (g.m_Name == name && g.activeInHierarchy) { Out.WriteLine(name + ": " + g.transform.position); seen = true; }
+						if (!seen) Out.WriteLine("where: no active object named '" + name + "'");
 						break;
 					case "quit": quit = true; break;
 					default: Out.WriteLine("Unknown command '" + cmd + "'"); break;
@@ -228,7 +235,13 @@ namespace UnityEngine
 					{
 						if (i == 0 && arg != null) ok = Convert(arg, ps[0].ParameterType, out a[0]);
 						else if (ps[i].HasDefaultValue) a[i] = DefaultOf(ps[i]);
-						else { a[i] = ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null; score += 10; }
+						else
+						{
+							// An input field with nothing typed sends the empty string.
+							Type pt = ps[i].ParameterType;
+							a[i] = pt == typeof(string) ? "" : pt.IsValueType ? Activator.CreateInstance(pt) : null;
+							score += 10;
+						}
 					}
 					if (ok && score < bestScore) { best = m; bestArgs = a; bestScore = score; }
 				}

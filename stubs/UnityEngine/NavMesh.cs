@@ -38,20 +38,23 @@ namespace UnityEngine
 		}
 	}
 
-	// Each frame nextPosition moves across the plane toward destination at speed, keeping its height.
+	// Each frame nextPosition moves across the plane toward destination at speed, keeping its height,
+	// until it is within stoppingDistance of it.
 	public class NavMeshAgent : Behaviour
 	{
 		[SerializeField] float m_Speed = 3.5f;
+		[SerializeField] float m_StoppingDistance = 0f;
 		Vector3 next, dest;
 		public bool updatePosition = true, updateRotation = true;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
+		public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
 		public Vector3 destination { get { return dest; } set { dest = value; } }
 		public Vector3 nextPosition { get { return next; } set { next = value; } }
 		public float remainingDistance { get { return Flat(dest - next).magnitude; } }
 		public Vector3 desiredVelocity
 		{
-			get { return !m_Live || remainingDistance <= 1e-4f ? Vector3.zero : Flat(dest - next).normalized * m_Speed; }
+			get { return !m_Live || remainingDistance <= Mathf.Max(m_StoppingDistance, 1e-4f) ? Vector3.zero : Flat(dest - next).normalized * m_Speed; }
 		}
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0f, v.z); }
 

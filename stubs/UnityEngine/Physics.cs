@@ -26,6 +26,8 @@ namespace UnityEngine
 		}
 		internal bool Usable { get { return m_Enabled && !m_Destroyed && !m_GO.m_Asset && m_GO.activeInHierarchy; } }
 		internal virtual Shape World() { return new Shape { c = transform.position, q = Quaternion.identity }; }
+		// As in Unity, a collider that was deactivated comes back with no ignored pairs.
+		internal override void OnLive() { Physics.Forget(this); }
 	}
 
 	public class SphereCollider : Collider
@@ -114,6 +116,10 @@ namespace UnityEngine
 		{
 			int x = Mathf.Min(a.m_Id, b.m_Id), y = Mathf.Max(a.m_Id, b.m_Id);
 			return ((long)x << 32) | (uint)y;
+		}
+		internal static void Forget(Collider c)
+		{
+			ignored.RemoveWhere(k => (int)(k >> 32) == c.m_Id || (int)(uint)k == c.m_Id);
 		}
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
 		{
