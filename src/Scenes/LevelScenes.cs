@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -80,13 +79,6 @@ public static class LevelScenes
 	{
 		Add<InputManager>("InputManager");
 		Add<AudioListener>("PersistentAudioListener").gameObject.AddComponent<PersistentAudioListener>();
-	}
-
-	static GameObject Button(string name, GameObject parent, string text, UnityAction click)
-	{
-		GameObject go = Label(name, parent, text).gameObject;
-		go.AddComponent<Button>().onClick.AddListener(click);
-		return go;
 	}
 
 	static LeaveJoinReport Report(string name, GameObject list, string message)

@@ -170,9 +170,8 @@ public static class MenuScene
 		T menu = Menu<T>(root, "MenuMatchOver" + tag, type);
 		GameObject go = menu.gameObject;
 		GameObject reward = Obj("CoinReward" + tag, go);
-		Label("AcceptCoins" + tag, reward, "Accept").gameObject.AddComponent<Button>().onClick.AddListener(() => acceptCoins(menu));
-		Text playAgain = Label("PlayAgain" + tag, go, "Play again");
-		playAgain.gameObject.AddComponent<Button>().onClick.AddListener(() => rematch(menu));
+		Button("AcceptCoins" + tag, reward, "Accept", () => acceptCoins(menu));
+		GameObject playAgain = Button("PlayAgain" + tag, go, "Play again", () => rematch(menu));
 		GameObject video = Obj("RewardVideo" + tag, reward);
 		GameObject coinAnimObj = Obj("CoinAnim" + tag, go);
 		Animation coinAnim = coinAnimObj.AddComponent<Animation>();
@@ -195,7 +194,7 @@ public static class MenuScene
 			.Set("totalCoinsText", Label("TotalCoins" + tag, reward)).Set("doubleCoinsText", Label("DoubleCoins" + tag, video))
 			.Set("playerCoinsText", Label("PlayerCoins" + tag, go)).Set("coinAnim", coinAnim)
 			.Set("rewardVidObj", video).Set("prizeButton", prize).Set("playerList", list)
-			.Set("playAgainButton", playAgain.gameObject);
+			.Set("playAgainButton", playAgain);
 		if(type == MenuType.MP_MATCH_OVER)
 		{
 			GameObject[] ranks = new GameObject[4];
