@@ -34,7 +34,7 @@ public class BulletTracer : MonoBehaviour {
 		adjustedSpeed = speed;
 		// Start a timer which will destroy the bullet after a set amount of
 		// time.
-		destroyJobs[0] = new Job( WaitThenDestroy( 3f ) );
+		destroyJobs[0] = new Job( WaitThenDestroy( Mathf.Max( 3f, timeToLive ) ) );
 		inUse = true;
 		if(trailRenderer != null) {
 			trailRenderer.enabled = true;

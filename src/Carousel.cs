@@ -55,9 +55,8 @@ public class Carousel : MonoBehaviour {
 				if(entry.part.Id() == selectedId) {
 					curEntry = entry;
 					entry.Focus(false);
-					// Maps the index to a 0..1 scroll position. With one entry this divides by
-					// zero and gives NaN.
-					float norm = ((float)i)/(entries.Count - 1);
+					// Maps the index to a 0..1 scroll position; a lone entry sits at 0.
+					float norm = entries.Count > 1 ? ((float)i)/(entries.Count - 1) : 0f;
 					StartCoroutine(SnapTo(norm));
 					return;
 				}
@@ -69,6 +68,9 @@ public class Carousel : MonoBehaviour {
 	}
 
 	void OnDisable() {
+		if(entries == null) {
+			return;
+		}
 		foreach(CarouselEntry entry in entries) {
 			Destroy(entry.gameObject); //Clear the old entries
 		}

@@ -63,7 +63,7 @@ public class CarouselEntry : MonoBehaviour {
 			text.text = "EQUIP"; //ACTUALLY should be EQUIPPED, but i dont know how to make it do that without making this less generic
 			lockImage.SetActive(false);
 		} else {
-			lockImage.SetActive(false);
+			lockImage.SetActive(true);
 			// Prices can only be shown once the store is initialised. Otherwise a network-problem
 			// notice appears instead.
 			if(IAPManager.Instance().IsInited()){

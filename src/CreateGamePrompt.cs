@@ -55,6 +55,8 @@ public class CreateGamePrompt : MonoBehaviour {
 		if(levelCapacities.Length > 1) {
 			// With more than one capacity, the second is the default choice.
 			capacityDropDown.value = 1;
+		} else {
+			capacityDropDown.value = 0;
 		}
 		killsDropDown.value = 0;
 	}

@@ -102,8 +102,11 @@ public class NeedleTracer : BulletTracer
                 if (target == null || nextTargetDir.sqrMagnitude < (target.transform.position + Vector3.up * 0.5f - transform.position).sqrMagnitude)
                 {
                     target = p;
-                    firstTarget = false;
                 }
+            }
+            if (target != null)
+            {
+                firstTarget = false;
             }
             nextHitTargetAcquire = Time.time + targetAcquirePeriod;
         }

@@ -150,7 +150,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 
 	public override void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
 	{
-		if(isAlive)
+		if(isAlive && photonView.isMine)
 		{
 			photonView.RPC( "SpawnRPC", newPlayer, nextSpawnPosition, nextSpawnRotation);
 			photonView.RPC( "SetWeaponType", newPlayer, (int) weaponType );
@@ -420,7 +420,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	private IEnumerator GuaranteeSpawn()
 	{
 		yield return new WaitForSeconds(2.0f);
-		if(nextSpawnIndex == -1)
+		if(nextSpawnIndex == -1 && !isAlive)
 		{
 			PhotonNetwork.SetMasterClient(PhotonNetwork.player);
 			SpawnPoint spawnPoint = Arena.Current().RandomSpawnPoint();

@@ -6,7 +6,7 @@ public class VersionMessage : MonoBehaviour
     void Start()
     {
         string checkURL = "http://www.studio.example/bbsg/version_and.txt";
-        StartCoroutine(CheckVersion(checkURL));
+        new Job(CheckVersion(checkURL));
         gameObject.SetActive(false);
     }
 

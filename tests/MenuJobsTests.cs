@@ -87,6 +87,17 @@ public class MenuJobsTests
 				GameWorld.Do("wait 0.05");
 			}
 			Assert.Equal(shown, GameWorld.Screen().Contains("VersionMessage"));
+
+			// A VersionMessage object hides itself while it checks, then shows or goes
+			GameObject notice = new GameObject("UpdateNotice");
+			notice.AddComponent<VersionMessage>();
+			GameWorld.Do("wait 0.05");
+			for(int i = 0; i < 60 && notice != null && !notice.activeSelf; i++)
+			{
+				Thread.Sleep(50);
+				GameWorld.Do("wait 0.05");
+			}
+			Assert.True(shown ? notice.activeSelf : notice == null);
 		}
 		finally
 		{

@@ -58,6 +58,14 @@ public class OnlineJobTests
 		Assert.Equal("Tundra", Application.loadedLevelName);
 		Assert.Equal(MatchManager.MatchState.Play, MatchManager.Instance().matchState);
 		Assert.True(NetworkedPlayer.myPlayer.isAlive);
+		// With no answer from the host, the spawn guarantee took the master role; a respawn that this
+		// master answers at once leaves the role alone after the host takes it back
+		GameWorld.Do("key X", "wait 0.1");
+		Assert.True(NetworkedPlayer.myPlayer.isAlive);
+		PhotonPlayer host = PhotonNetwork.otherPlayers[0];
+		PhotonNetwork.SetMasterClient(host);
+		GameWorld.Do("wait 2");
+		Assert.Equal(host, PhotonNetwork.masterClient);
 		Assert.Contains("GameName: Game: Dusk", GameWorld.Screen());
 		GameWorld.Do("click InviteButton OnPointerClick");
 		Assert.Contains("Invites: inviting friends to room Dusk", GameWorld.Log());
