@@ -81,22 +81,23 @@ public class MenuJobsTests
 			// The start menu checks when it first opens, after the intro
 			GameWorld.Launch();
 			GameWorld.Do("wait 8");
-			for(int i = 0; i < 60 && !GameWorld.Screen().Contains("VersionMessage"); i++)
+			// The answer comes on another thread: frames run while real time passes, until done or 3 s
+			void AwaitAnswer(System.Func<bool> done)
 			{
-				Thread.Sleep(50);
-				GameWorld.Do("wait 0.05");
+				for(int i = 0; i < 60 && !done(); i++)
+				{
+					Thread.Sleep(50);
+					GameWorld.Do("wait 0.05");
+				}
 			}
+			AwaitAnswer(() => GameWorld.Screen().Contains("VersionMessage"));
 			Assert.Equal(shown, GameWorld.Screen().Contains("VersionMessage"));
 
 			// A VersionMessage object hides itself while it checks, then shows or goes
 			GameObject notice = new GameObject("UpdateNotice");
 			notice.AddComponent<VersionMessage>();
 			GameWorld.Do("wait 0.05");
-			for(int i = 0; i < 60 && notice != null && !notice.activeSelf; i++)
-			{
-				Thread.Sleep(50);
-				GameWorld.Do("wait 0.05");
-			}
+			AwaitAnswer(() => notice == null || notice.activeSelf);
 			Assert.True(shown ? notice.activeSelf : notice == null);
 		}
 		finally
