@@ -265,7 +265,7 @@ public class UIManager : Photon.PunBehaviour
     [PunRPC]
     public void ReportKill(PhotonPlayer killer, PhotonPlayer killee, int killType)
     {
-        if (!gameObject.GetActive())
+        if (!gameObject.activeInHierarchy)
         {
             return;
         }

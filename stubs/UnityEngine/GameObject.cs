@@ -35,7 +35,6 @@ namespace UnityEngine
 		{
 			get { return m_ActiveSelf && !m_Destroyed && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GO.activeInHierarchy); }
 		}
-		public bool GetActive() { return activeInHierarchy; }
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
