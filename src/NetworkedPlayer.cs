@@ -15,6 +15,8 @@ public class NetworkedPlayer : Photon.PunBehaviour
 	public WeaponType weaponType;
 
 	private const float aimIndicatorScaleSpeed = 10f;
+	private const float pickupDuration = 10f;
+	private const float firePeriod = 0.15f;
 
 	// Private variables
 	private float lastHitTime;
@@ -190,25 +192,25 @@ public class NetworkedPlayer : Photon.PunBehaviour
 
 			photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Spread );
 
-			StartCoroutine(WaitThenResetWeapon(aimIndicatorScaleSpeed, WeaponType.Spread, applyPickupId));
+			StartCoroutine(WaitThenResetWeapon(pickupDuration, WeaponType.Spread, applyPickupId));
 			break;
 		case PickupType.LaserGun:
 			applyPickupId = Random.Range(0, 1000);
 
 			photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Laser );
 
-			StartCoroutine(WaitThenResetWeapon(aimIndicatorScaleSpeed, WeaponType.Laser, applyPickupId));
+			StartCoroutine(WaitThenResetWeapon(pickupDuration, WeaponType.Laser, applyPickupId));
 			break;
 		case PickupType.NeedleGun:
 			applyPickupId = Random.Range(0, 1000);
 
 			photonView.RPC( "SetWeaponType", PhotonTargets.All, (int) WeaponType.Needle );
 
-			StartCoroutine(WaitThenResetWeapon(aimIndicatorScaleSpeed, WeaponType.Needle, applyPickupId));
+			StartCoroutine(WaitThenResetWeapon(pickupDuration, WeaponType.Needle, applyPickupId));
 			break;
 		}
 		SoundManager.PlaySoundAt(GameSound.Gameplay_Pickup_Pickup, transform.position);
-		healthBar.ShowPickup( (PickupType) pickupType, aimIndicatorScaleSpeed );
+		healthBar.ShowPickup( (PickupType) pickupType, pickupDuration );
 	}
 	
 	private IEnumerator WaitThenResetWeapon(float waitTime, WeaponType fromType, int apID)
@@ -869,7 +871,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 
 			if(Time.time > nextFire)
 			{
-				nextFire = Time.time + healthRegenIncrement;
+				nextFire = Time.time + firePeriod;
 
 				delayedFire = Vector3.zero;
 				lastAim = Time.time;
