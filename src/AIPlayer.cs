@@ -107,7 +107,7 @@ public class AIPlayer : NetworkedPlayer
 		StartCoroutine(WaitThenDestroyCR(waitTime));
 	}
 
-	private System.Collections.IEnumerator WaitThenDestroyCR(float waitTime)
+	private IEnumerator WaitThenDestroyCR(float waitTime)
 	{
 	    yield return new WaitForSeconds(waitTime);
 	    PhotonNetwork.Destroy(gameObject);  // destroy this object after x seconds

@@ -168,13 +168,10 @@ public class BodyPart : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// True when every non-blacklisted part is unlocked. The unused newPart and indexes change
-	/// nothing.
+	/// True when every non-blacklisted part is unlocked.
 	/// </summary>
 	public static bool AreAllUnlocked(){
-		BodyPart newPart = null;
         Object[] headStuff = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
-        List<int> indexes = new List<int>();
         List<string> blacklisted = new List<string>(randomBlacklist);
         for (int i = 0; i < headStuff.Length; i++) {
 			if(!blacklisted.Contains(((BodyPart)headStuff[i]).id) && !BodyPart.IsUnlocked(((BodyPart)headStuff[i]).id)){

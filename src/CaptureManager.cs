@@ -63,8 +63,7 @@ public class CaptureManager : MonoBehaviour {
 		if(cm == null || cm.lastCapture == null || !HasCapture()) { //Can only share a lastCapture if it exists
 			return;
 		}
-		string captureLink = string.Empty;
-		captureLink = "https://play.google.com/store/apps/details?id=com.garsarel.bbsg";
+		string captureLink = "https://play.google.com/store/apps/details?id=com.garsarel.bbsg";
 		// Any ShareType other than these three does nothing.
 		if(shareType == ShareType.NONE) {
 			UM_ShareUtility.ShareMedia(

@@ -30,7 +30,7 @@ public class MenuStart : Menu
         WWW www = new WWW(checkURL);
         yield return www;
 
-        if(www.error != string.Empty && www.error != System.String.Empty && www.error != null)
+        if(www.error != string.Empty && www.error != null)
         {
             Debug.Log(www.error);
             if (versionMessageObj != null)

@@ -31,8 +31,7 @@ public class TutorialScreen : MonoBehaviour {
 
     void Update()
     {
-        bool holding = false;
-        holding = leftButton.isPressed && rightButton.isPressed;
+        bool holding = leftButton.isPressed && rightButton.isPressed;
         if (holding)
         {
             int oldTime = (int)timeToHold;
