@@ -135,7 +135,7 @@ public class AIPlayer : NetworkedPlayer
 		}
 	}
 
-	#region ovverides
+	#region overrides
 
 	protected override void Awake()
 	{

@@ -130,15 +130,15 @@ public class BodyPart : MonoBehaviour {
 	/// </summary>
 	public static BodyPart CreateRandom(){
 		BodyPart newPart = null;
-        Object[] headStuff = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
+        Object[] allParts = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
         List<int> indexes = new List<int>();
         List<string> blacklisted = new List<string>(randomBlacklist);
-		for(int i = 0; i < headStuff.Length; i++){
-			if(!blacklisted.Contains(((BodyPart)headStuff[i]).id)){
+		for(int i = 0; i < allParts.Length; i++){
+			if(!blacklisted.Contains(((BodyPart)allParts[i]).id)){
 				indexes.Add(i);
 			}
 		}
-		newPart = Instantiate(headStuff[indexes[Random.Range(0, indexes.Count)]]) as BodyPart;
+		newPart = Instantiate(allParts[indexes[Random.Range(0, indexes.Count)]]) as BodyPart;
         Resources.UnloadUnusedAssets();
 		newPart.name = "RandomBodyPart";
         return newPart;
@@ -150,18 +150,18 @@ public class BodyPart : MonoBehaviour {
 	/// </summary>
 	public static BodyPart CreateUniqueRandom() {
 		BodyPart newPart = null;
-        Object[] headStuff = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
+        Object[] allParts = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
         List<int> indexes = new List<int>();
         List<string> blacklisted = new List<string>(randomBlacklist);
-        for (int i = 0; i < headStuff.Length; i++) {
-			if(!blacklisted.Contains(((BodyPart)headStuff[i]).id) && !BodyPart.IsUnlocked(((BodyPart)headStuff[i]).id)){
+        for (int i = 0; i < allParts.Length; i++) {
+			if(!blacklisted.Contains(((BodyPart)allParts[i]).id) && !BodyPart.IsUnlocked(((BodyPart)allParts[i]).id)){
                 indexes.Add(i);
 			}
 		}
 		if(indexes.Count == 0) {
 			return null;
 		}
-		newPart = Instantiate(headStuff[indexes[Random.Range(0, indexes.Count)]]) as BodyPart;
+		newPart = Instantiate(allParts[indexes[Random.Range(0, indexes.Count)]]) as BodyPart;
         Resources.UnloadUnusedAssets();
 		newPart.name = "RandomBodyPart";
         return newPart;
@@ -171,10 +171,10 @@ public class BodyPart : MonoBehaviour {
 	/// True when every non-blacklisted part is unlocked.
 	/// </summary>
 	public static bool AreAllUnlocked(){
-        Object[] headStuff = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
+        Object[] allParts = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
         List<string> blacklisted = new List<string>(randomBlacklist);
-        for (int i = 0; i < headStuff.Length; i++) {
-			if(!blacklisted.Contains(((BodyPart)headStuff[i]).id) && !BodyPart.IsUnlocked(((BodyPart)headStuff[i]).id)){
+        for (int i = 0; i < allParts.Length; i++) {
+			if(!blacklisted.Contains(((BodyPart)allParts[i]).id) && !BodyPart.IsUnlocked(((BodyPart)allParts[i]).id)){
 				return false;
 			}
 		}
@@ -210,8 +210,8 @@ public class BodyPart : MonoBehaviour {
     /// </summary>
     private void UnlockAchievementCheck() {
         int ct = 0;
-        Object[] headStuff = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
-        foreach (BodyPart b in headStuff) {
+        Object[] allParts = Resources.LoadAll("Prefabs/BodyParts", typeof(BodyPart));
+        foreach (BodyPart b in allParts) {
             if (!b.unlisted && PlayerPrefs.HasKey(b.id) && PlayerPrefs.GetInt(b.id) == 1) {
                 ct++;
             }
