@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
 
-// Job 11: achievements and leaderboards; job 12: the utilities.
+// Achievements and leaderboards, and the utilities.
 [Collection("World")]
 public class ServicesAndUtilitiesTests
 {

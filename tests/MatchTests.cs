@@ -3,10 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 9 and 10 (a single-player match, what happens in a match, capture and share) and the
+// A single-player match, what happens in a match, capture and share, and the
 // rules they rest on: scoring and the kill limit, hearts, hits on a shield, regen timing.
 [Collection("World")]
-public class MatchJobsTests
+public class MatchTests
 {
 	static NetworkedPlayer Me { get { return NetworkedPlayer.myPlayer; } }
 	static AIPlayer AI { get { return Object.FindObjectOfType<AIPlayer>(); } }

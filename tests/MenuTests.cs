@@ -5,9 +5,9 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 5: launch, menus and sound, character, buying a locked part, the loot box.
+// Launch, menus and sound, character, buying a locked part, the loot box.
 [Collection("World")]
-public class MenuJobsTests
+public class MenuTests
 {
 	[Fact]
 	public void FirstLaunchSetsUpThenIntroThenStartMenu()

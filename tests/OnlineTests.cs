@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 7 (online: lobby and server list, create, join, leave, offline and back) and the rules it
+// Online play (lobby and server list, create, join, leave, offline and back) and the rules it
 // rests on: the create prompt's game name, the MP match-over coins and rank.
 [Collection("World")]
-public class OnlineJobTests
+public class OnlineTests
 {
 	static ExitGames.Client.Photon.Hashtable LevelProp(Level level)
 	{

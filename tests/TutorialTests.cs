@@ -2,9 +2,9 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// Job 8: the tutorial from the start menu's button to Quit, and the next launch.
+// The tutorial from the start menu's button to Quit, and the next launch.
 [Collection("World")]
-public class TutorialJobTests
+public class TutorialTests
 {
 	static NetworkedPlayer Me { get { return NetworkedPlayer.myPlayer; } }
 
