@@ -475,11 +475,11 @@ public class NetworkedPlayer : Photon.PunBehaviour
 					AIPlayer aiShooter = shooter.gameObject.GetComponent<AIPlayer>();
 					if(aiShooter == null)
 					{
-						MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.All, shooter.owner, photonView.owner, (this is AIPlayer) ? 0 : 3);
+						MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.All, shooter.owner, photonView.owner, (this is AIPlayer) ? (int)KillType.AI : (int)KillType.Player);
 					}
 					else if( NetworkManagerTorrinex.IsInOfflineMode() )
 					{
-						MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.All, null, photonView.owner, (this is AIPlayer) ? 0 : 3);
+						MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.All, null, photonView.owner, (this is AIPlayer) ? (int)KillType.AI : (int)KillType.Player);
 					}
 				}
 				PhotonNetwork.SendOutgoingCommands();
@@ -852,7 +852,7 @@ public class NetworkedPlayer : Photon.PunBehaviour
 
 		if(Input.GetKeyDown( KeyCode.Z ) )
 		{
-			MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.MasterClient, photonView.owner, null, 3);
+			MatchManager.Instance().photonView.RPC("ReportKill", PhotonTargets.MasterClient, photonView.owner, null, (int)KillType.Player);
 			PhotonNetwork.SendOutgoingCommands();
 			return;
 		}
